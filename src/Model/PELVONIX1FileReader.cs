@@ -55,6 +55,8 @@ namespace PELVONIX.Model
             for (int i = 5; i < lineData.Length; i++)
             {
                 string line = lineData[i].Trim();
+                // An empty line, such as the one after the file's last newline, holds no lap.
+                if (line.Length == 0) continue;
                 string[] lineSprt = line.Split(',');
                 // A null character in the label marks the end of data, so the rest of the file is
                 // ignored.

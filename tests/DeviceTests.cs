@@ -81,5 +81,27 @@ namespace PELVONIX.Tests
             connectUnit('X');
             Assert.Throws<PELVONIXTimeoutException>(() => download());
         }
+
+        [Fact]
+        public void AFailedReadLeavesTheNextReadWorking()
+        {
+            connectUnit('X');
+            Model.Model model = new Model.Model();
+            model.connectToDevice(model.getDevListSN()[0]);
+            try
+            {
+                Assert.Throws<PELVONIXTimeoutException>(() => model.getDataFromDevice());
+                // The unit is unplugged: the command can't be written.
+                Environment.SetEnvironmentVariable("PELVONIX_DEVICE_FRAME", null);
+                Assert.Throws<PELVONIXDeviceException>(() => model.getDataFromDevice());
+                connectUnit('F');
+                model.getDataFromDevice();
+                Assert.Equal(4, model.getDataRecords().getSData().Count);
+            }
+            finally
+            {
+                model.disconnectDevice();
+            }
+        }
     }
 }

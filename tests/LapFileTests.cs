@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using PELVONIX.Model;
 using Xunit;
 
@@ -39,6 +40,17 @@ namespace PELVONIX.Tests
             Assert.Equal(new[] { "4", "2", "01 ' 30 \" 00", "-- -- --", "00 ' 02 \" 00", "166", "103", "Misano22" }, rows[3]);
             Assert.Equal(new[] { "Ducati 916", "Mario Rossi", "Dry\r\nnew tyres" }, model.getDataRecords().getTextualData());
             Assert.True(model.isDataSaved());
+        }
+
+        [Fact]
+        public void LapsSetAgainAreAppended()
+        {
+            PELVONIX1DataRecords records = new PELVONIX1DataRecords();
+            List<List<object>> laps = new List<List<object>> { new List<object> { "Mugello1", 1, 7525, 100 } };
+            records.setData(laps);
+            records.setData(laps);
+            Assert.Equal(new[] { "1", "2" }, records.getSData().Select(row => row[0]));
+            Assert.All(records.getData(), row => Assert.Equal(6, row.Count));
         }
 
         [Fact]

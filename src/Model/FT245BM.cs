@@ -27,8 +27,9 @@ namespace PELVONIX.Model
         private const int timeout = 2000;
         private bool readingErrorFlag, readingSuccessFlag;
         private DateTime readingStartTime;
+        private PELVONIXDeviceException readingException;
 
-        private static System.Threading.EventWaitHandle waitHandle;
+        private System.Threading.EventWaitHandle waitHandle;
 
         public FT245BM(string serialNumber)
             : base(serialNumber)
@@ -42,8 +43,7 @@ namespace PELVONIX.Model
         public override bool readData(ref DataRecords dr)
         {
 
-            // readThread signals this handle. The field is static, so reads on different instances
-            // share it.
+            // readThread signals this handle.
             waitHandle = new System.Threading.EventWaitHandle(false, System.Threading.EventResetMode.AutoReset);
             System.Threading.ThreadStart starter = new System.Threading.ThreadStart(readThread);
             
@@ -58,6 +58,10 @@ namespace PELVONIX.Model
                 {
                     readingControl.Abort();
                     throw new PELVONIXTimeoutException("Data reading error: timeout elapsed. The device must be connected and turned on.");
+                }
+                else if (readingException != null)
+                {
+                    throw readingException;
                 }
                 else if (readingErrorFlag || !readingSuccessFlag)
                 {
@@ -221,13 +225,16 @@ namespace PELVONIX.Model
 
         private void readThread()
         {
-            readingSuccessFlag = false;
+            readingSuccessFlag = readingErrorFlag = false;
+            readingException = null;
             uint prevBytesAvailable = 0, currBytesAvailable = 0;
             myFtdiDevice.ResetDevice();
             ftStatus = myFtdiDevice.Write(readCommandBytes, readCommand.Length, ref numBytesWritten);
             if (ftStatus != FTDI.FT_STATUS.FT_OK || numBytesWritten != numBytesToWrite)
             {
-                throw new PELVONIXDeviceException("Communication error of " + serial + ".Error: " + ftStatus);
+                readingException = new PELVONIXDeviceException("Communication error of " + serial + ".Error: " + ftStatus);
+                waitHandle.Set();
+                return;
             }
 
             // Polls every 300 ms until two polls see the same count. The first poll compares
@@ -244,7 +251,7 @@ namespace PELVONIX.Model
             // Any byte count other than 1025 is rejected without reading.
             if (currBytesAvailable == numByteToRead)
             {
-                myFtdiDevice.Read(bytesReaded, Convert.ToUInt32(numByteToRead), ref numByteReaded);
+                ftStatus = myFtdiDevice.Read(bytesReaded, Convert.ToUInt32(numByteToRead), ref numByteReaded);
                 if (ftStatus != FTDI.FT_STATUS.FT_OK || numByteReaded != numByteToRead || bytesReaded[numByteToRead - 1] != 'F')
                 {
                     readingErrorFlag = true;
@@ -272,7 +279,7 @@ namespace PELVONIX.Model
         /// </summary>
         public bool readDataFromFileStream(string file) {
             string[] lineFromFile = FileReaderUtil.SplitFileByLine(file);
-            byte[] bytesReaded = new byte[lineFromFile.Length];
+            bytesReaded = new byte[lineFromFile.Length];
             for(int i=0; i< lineFromFile.Length; i++){
                 for (int j = 0; j < lineFromFile[i].Length; j++){
                     // Drops everything from the newline onward.

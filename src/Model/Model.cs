@@ -31,6 +31,7 @@ namespace PELVONIX.Model
 		private bool dataSaved;
 		private bool sourceChanged;
 		private string sourceName="";
+		private int devListRetries;
 		
 		// metodi
 		public Model()
@@ -53,12 +54,12 @@ namespace PELVONIX.Model
             }
             
             // An empty first description is treated as a device not yet ready: wait half a second
-            // and scan again. This retries with no limit, so a device that never reports a
-            // description blocks here.
-            if(string.Compare(nl[0],"")==0){
+            // and scan again, up to ten times; then the list is returned as it is.
+            if(string.Compare(nl[0],"")==0 && devListRetries++ < 10){
             	Thread.Sleep(500);
             	return getDevList();
             }
+            devListRetries = 0;
             return nl;
 		}
 		

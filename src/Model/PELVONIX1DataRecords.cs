@@ -96,7 +96,7 @@ namespace PELVONIX.Model
             {
                 List<int> dataTemp = new List<int>();
                 lap_circuit.Add((String)dataI[i][0]);
-                dataTemp.Add(i + 1);
+                dataTemp.Add(data.Count + 1);
                 for (int j = 1; j < fieldNum; j++)
                 {
                     dataTemp.Add((int)dataI[i][j]);
@@ -160,6 +160,8 @@ namespace PELVONIX.Model
 
             for (int i = 0; i < data.Count; i++)
             {
+                // Laps held from an earlier call get their gap again, over all laps.
+                if (data[i].Count > 5) data[i].RemoveAt(5);
                 sessionId = data[i][1];
                 //if the lap is the best lap then put a 0
                 if (i == sessionBestNum[sessionId])
@@ -212,6 +214,7 @@ namespace PELVONIX.Model
         private void syncronizeStringInteger()
         {
             int currSession = 0;
+            dataS.Clear();
             for (int i = 0; i < data.Count; i++)
             {
                 List<string> row = new List<string>();

@@ -22,7 +22,7 @@ namespace PELVONIX.Model
 
         private const int numByteToRead = 1024 + 1;
         private uint numByteReaded = 0;
-        private byte[] bytesReaded = new byte[1024 + 1];
+        private byte[] bytesReaded = new byte[numByteToRead];
 
         private const int timeout = 2000;
         private bool readingErrorFlag, readingSuccessFlag;
@@ -81,36 +81,36 @@ namespace PELVONIX.Model
             
             System.Collections.Generic.List<System.Collections.Generic.List<object>> data = new System.Collections.Generic.List<System.Collections.Generic.List<object>>();
             // The record count sits at index 1016 (1025 - 9).
-            int coupleCount = bytesReaded[1024 + 1 - 9];
-            int word = 0;
+            int lapCount = bytesReaded[numByteToRead - 9];
+            int lapTime = 0;
             byte[] conv = new byte[2];
-            int position = 0;
-            int quality = 0;
-            // Records are 4 bytes each from offset 50: a 2-byte time word, then position, then
-            // quality. Record 2 spans bytes 58..61.
-            for (int j = 0; j < coupleCount; j++)
+            int session = 0;
+            int maxSpeed = 0;
+            // Records are 4 bytes each from offset 50: a 2-byte lap time, then session, then
+            // max speed. Record 2 spans bytes 58..61.
+            for (int j = 0; j < lapCount; j++)
             {
-                position = bytesReaded[50 + j * 4 + 2];
+                session = bytesReaded[50 + j * 4 + 2];
                 conv[0] = bytesReaded[50 + j * 4];
                 conv[1] = bytesReaded[50 + j * 4 + 1];
-                // The word is signed 16-bit, so values above 32767 come out negative.
-                word = System.BitConverter.ToInt16(conv,0);
-                quality = bytesReaded[50 + j * 4 + 3];
-                System.Collections.Generic.List<object> couple = new System.Collections.Generic.List<object>();
-                string prefix = "";
+                // The lap time is signed 16-bit, so values above 32767 come out negative.
+                lapTime = System.BitConverter.ToInt16(conv,0);
+                maxSpeed = bytesReaded[50 + j * 4 + 3];
+                System.Collections.Generic.List<object> lap = new System.Collections.Generic.List<object>();
+                string circuit = "";
                 for (int k = 0; k < 8; k++)
                 {
-                    // Byte 800+position holds the start offset of an 8-char label. If byte 805
-                    // holds 100, position 5 reads bytes 100..107.
-                    prefix += (char)bytesReaded[bytesReaded[800 + position] + k];
+                    // Byte 800+session holds the start offset of an 8-char label. If byte 805
+                    // holds 100, session 5 reads bytes 100..107.
+                    circuit += (char)bytesReaded[bytesReaded[800 + session] + k];
                 }
-                couple.Add(prefix);
-                couple.Add(position);
-                couple.Add(word);
-                couple.Add(quality);
-                data.Add(couple);
+                lap.Add(circuit);
+                lap.Add(session);
+                lap.Add(lapTime);
+                lap.Add(maxSpeed);
+                data.Add(lap);
             }
-            // Each inner list holds label, position, time word and quality, in that order.
+            // Each inner list holds circuit label, session, lap time and max speed, in that order.
             dr.setData(data);
             return true;
         }
@@ -140,47 +140,47 @@ namespace PELVONIX.Model
         /// </summary>
         private void printToFile(string filename)
         {
-            int coupleCount = bytesReaded[1024 + 1 - 9];
-            Int32[] word = new Int32[coupleCount];
+            int lapCount = bytesReaded[numByteToRead - 9];
+            Int32[] lapTime = new Int32[lapCount];
             byte[] conv = new byte[2];
-            Int32[] position = new Int32[coupleCount];
-            Int32[] quality = new Int32[coupleCount];
+            Int32[] session = new Int32[lapCount];
+            Int32[] maxSpeed = new Int32[lapCount];
             int j;
-            for (j = 0; j < coupleCount; j++)
+            for (j = 0; j < lapCount; j++)
             {
                 conv[0] = bytesReaded[50 + j * 4];
                 conv[1] = bytesReaded[50 + j * 4 + 1];
-                word[j] = System.BitConverter.ToInt16(conv,0);
-                position[j] = bytesReaded[50 + j * 4 + 2];
-                quality[j] = bytesReaded[50 + j * 4 + 3];
+                lapTime[j] = System.BitConverter.ToInt16(conv,0);
+                session[j] = bytesReaded[50 + j * 4 + 2];
+                maxSpeed[j] = bytesReaded[50 + j * 4 + 3];
             }
-            Int32[] hund = new Int32[coupleCount];
-            Int32[] minut = new Int32[coupleCount];
-            Int32[] grad = new Int32[coupleCount];
+            Int32[] hundredths = new Int32[lapCount];
+            Int32[] seconds = new Int32[lapCount];
+            Int32[] minutes = new Int32[lapCount];
 
-            for (j = 0; j < coupleCount; j++)
+            for (j = 0; j < lapCount; j++)
             {
-                // The word splits by 6000 and by 100. For example, 12345 gives 2, 3 and 45,
-                // written as "2' 3'' 45c". A negative word gives negative parts.
-                grad[j] = (word[j]) / 100 / 60;
-                minut[j] = (word[j] - grad[j] * 60 * 100) / 100;
-                hund[j] = word[j] - grad[j] * 60 * 100 - (minut[j] * 100);
+                // The lap time splits by 6000 and by 100. For example, 12345 gives 2, 3 and 45,
+                // written as "2' 3'' 45c". A negative lap time gives negative parts.
+                minutes[j] = (lapTime[j]) / 100 / 60;
+                seconds[j] = (lapTime[j] - minutes[j] * 60 * 100) / 100;
+                hundredths[j] = lapTime[j] - minutes[j] * 60 * 100 - (seconds[j] * 100);
             }
             TextWriter tr = new StreamWriter(filename);
             for (int i = 0; i < numByteReaded; i++)
             {
                 tr.Write(bytesReaded[i] + "\n");
             }
-            for (int i = 0; i < coupleCount; i++)
+            for (int i = 0; i < lapCount; i++)
             {
                 tr.Write((i + 1) + "\t");
-                tr.Write(position[i] + "\t");
+                tr.Write(session[i] + "\t");
 
-                tr.Write(grad[i] + "\' " + minut[i] + "\'\' " + hund[i] + "c\t");
-                tr.Write((quality[i] * 1.85) + "\t" + (quality[i] * 1.15) + "\t");
+                tr.Write(minutes[i] + "\' " + seconds[i] + "\'\' " + hundredths[i] + "c\t");
+                tr.Write((maxSpeed[i] * 1.85) + "\t" + (maxSpeed[i] * 1.15) + "\t");
                 for (int n = 0; n < 8; n++)
                 {
-                    tr.Write((char)bytesReaded[bytesReaded[800 + position[i]] + n]);
+                    tr.Write((char)bytesReaded[bytesReaded[800 + session[i]] + n]);
                 }
                 tr.WriteLine();
             }
@@ -251,7 +251,7 @@ namespace PELVONIX.Model
             // Any byte count other than 1025 is rejected without reading.
             if (currBytesAvailable == numByteToRead)
             {
-                ftStatus = myFtdiDevice.Read(bytesReaded, Convert.ToUInt32(numByteToRead), ref numByteReaded);
+                ftStatus = myFtdiDevice.Read(bytesReaded, numByteToRead, ref numByteReaded);
                 if (ftStatus != FTDI.FT_STATUS.FT_OK || numByteReaded != numByteToRead || bytesReaded[numByteToRead - 1] != 'F')
                 {
                     readingErrorFlag = true;

@@ -12,7 +12,7 @@ namespace PELVONIX.Model
         private List<string> fieldNames;
         /// <summary>
         /// After setData each row holds: lap number, session, time, gap to previous lap, max speed,
-        /// gap to session best. Times are in hundredths of a second, as ms2min reads them.
+        /// gap to session best. Times are in hundredths of a second, as hundredths2min reads them.
         /// </summary>
         private List<List<int>> data;
         private List<List<String>> dataS;
@@ -220,7 +220,7 @@ namespace PELVONIX.Model
                 List<string> row = new List<string>();
                 row.Add(data[i][0].ToString());
                 row.Add(data[i][1].ToString());
-                row.Add(ms2min(data[i][2]));
+                row.Add(hundredths2min(data[i][2]));
                 string operand="";
                 // Because currSession starts at 0, the first lap of every session gets no sign.
                 if(currSession!=data[i][1])
@@ -238,14 +238,14 @@ namespace PELVONIX.Model
                 }
                 
                     
-                row.Add(operand+ms2min(Math.Abs(data[i][3])));
+                row.Add(operand+hundredths2min(Math.Abs(data[i][3])));
                 if (data[i][5] == 0)//is the best lap
                 {
                     row.Add("BEST LAP");
                 }
                 else
                 {
-                    row.Add(ms2min(Math.Abs(data[i][5])));
+                    row.Add(hundredths2min(Math.Abs(data[i][5])));
                 }
                 // The casts truncate: a raw speed of 100 gives 185 km/h and 115 mph.
                 row.Add(((int)(data[i][4]*1.85)).ToString());
@@ -258,20 +258,20 @@ namespace PELVONIX.Model
         /// <summary>
         /// Takes hundredths of a second, e.g. 7525 -&gt; "01 ' 15 \" 25". Zero means no value.
         /// </summary>
-        private string ms2min(int millisecond)
+        private string hundredths2min(int hundredths)
         {
             //manage zero value
-            if (millisecond == 0)
+            if (hundredths == 0)
             {
                 return "-- -- --";
             }
 
-            int minute = millisecond / 100 / 60;
-            int second = (millisecond - minute * 60 * 100) / 100;
-            int milliDec = millisecond - minute * 60 * 100 - second * 100;
+            int minute = hundredths / 100 / 60;
+            int second = (hundredths - minute * 60 * 100) / 100;
+            int hundredth = hundredths - minute * 60 * 100 - second * 100;
             string minuteS = minute.ToString();
             string secondS = second.ToString();
-            string milliDecS = milliDec.ToString();
+            string hundredthS = hundredth.ToString();
 
             //manage cipher number
             //when number is formatted it is showed nicely
@@ -283,12 +283,12 @@ namespace PELVONIX.Model
             {
                 secondS = "0" + secondS;
             }
-            if (milliDecS.Length < 2)
+            if (hundredthS.Length < 2)
             {
-                milliDecS = "0" + milliDecS;
+                hundredthS = "0" + hundredthS;
             }
 
-            return minuteS+" ' "+secondS.ToString()+" \" "+milliDecS.ToString();
+            return minuteS+" ' "+secondS+" \" "+hundredthS;
         }
 
     }

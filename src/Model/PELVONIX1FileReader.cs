@@ -78,14 +78,14 @@ namespace PELVONIX.Model
                         }
 
                     }
-                    List<object> isData = new List<object>();
-                    isData.Add(lineSprt[0]);
+                    List<object> lap = new List<object>();
+                    lap.Add(lineSprt[0]);
                     for (int j = 1; j < lineSprt.Length; j++)
                     {
                         // Throws FormatException if a value is not a whole number.
-                        isData.Add(int.Parse(lineSprt[j]));
+                        lap.Add(int.Parse(lineSprt[j]));
                     }
-                    dataValues.Add(isData);
+                    dataValues.Add(lap);
                 }
             }
 

@@ -16,7 +16,7 @@ namespace PELVONIX
             // it is null.
             String filename = null;
             if(args.Length>0){
-                filename = System.Convert.ToString(args[0]);
+                filename = args[0];
             }
             
             PELVONIX.GUI.Form1 form = new PELVONIX.GUI.Form1();

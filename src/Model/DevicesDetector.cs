@@ -11,8 +11,7 @@ namespace PELVONIX.Model
         {
             uint numDevices = 0;
             FTDI.FT_STATUS ftStatus = FTDI.FT_STATUS.FT_OK;
-            FTDI ftdiDevice;
-            ftdiDevice = new FTDI();
+            FTDI ftdiDevice = new FTDI();
             ftStatus = ftdiDevice.GetNumberOfDevices(ref numDevices);
             if (ftStatus != FTDI.FT_STATUS.FT_OK)
             {
@@ -29,8 +28,7 @@ namespace PELVONIX.Model
         {
             uint numDevices = 0;
             FTDI.FT_STATUS ftStatus = FTDI.FT_STATUS.FT_OK;
-            FTDI ftdiDevice;
-            ftdiDevice = new FTDI();
+            FTDI ftdiDevice = new FTDI();
 
             numDevices = getNumberOfDevicesConnected();
             FTDI.FT_DEVICE_INFO_NODE[] infoDev = new FTDI.FT_DEVICE_INFO_NODE[numDevices];
@@ -38,10 +36,6 @@ namespace PELVONIX.Model
             if (ftStatus != FTDI.FT_STATUS.FT_OK || numDevices == 0)
             {
                 throw new PELVONIXConnectionException("Error: Check device connection."); 
-            }
-            if (ftStatus != FTDI.FT_STATUS.FT_OK)
-            {
-                throw new PELVONIXConnectionException("Error: Check device connection.");
             }
             return infoDev;
         }

@@ -139,7 +139,6 @@ namespace PELVONIX.Model
 			this.sourceName="";
 			this.isData=false;
 			this.dataSaved=false;
-			this.sourceName="";
 			this.sourceChanged=false;
 			Notify();
 		}

@@ -36,7 +36,7 @@ namespace PELVONIX.GUI
         {
             InitializeComponent();
             model = new Model.Model();
-            model.AddObservers(this);
+            model.AddObserver(this);
             update(model);
         }
 

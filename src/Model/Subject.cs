@@ -19,7 +19,7 @@ namespace PELVONIX.Model
         /// <summary>
         /// The same observer can be added twice and will then be notified twice.
         /// </summary>
-        public void AddObservers(Observer observer)
+        public void AddObserver(Observer observer)
         {
             observers.Add(observer);
         }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace PELVONIX.Tests
 {
-    // Job 3: laps downloaded from the timing unit (the FTD2XX_NET stand-in) through the Model,
+    // Laps downloaded from the timing unit (the FTD2XX_NET stand-in) through the Model,
     // as Form1 calls it. The tests of this class share the unit's setting, so they run one by one.
     public class DeviceTests : IDisposable
     {

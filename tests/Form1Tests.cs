@@ -3,7 +3,7 @@ using Xunit;
 
 namespace PELVONIX.Tests
 {
-    // Job 1: the main window started as main.cs starts it, with a lap file as its argument.
+    // The main window started as main.cs starts it, with a lap file as its argument.
     public class Form1Tests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace PELVONIX.Tests
 {
-    // Jobs 2, 4 and 5: lap files opened, edited and saved through the Model, as Form1 calls it.
+    // Lap files opened, edited and saved through the Model, as Form1 calls it.
     public class LapFileTests
     {
         internal const string Header = "Type: PELVONIX1\nVersion: 0.2\n";

@@ -29,7 +29,7 @@ namespace PELVONIX.Model
         /// </summary>
         public override void readData(string fileName, ref DataRecords dr)
         {
-            List<string> keys = new List<string>();
+            List<string> textualData = new List<string>();
             List<List<object>> dataValues = new List<List<object>>();
             string[] lineData = FileReaderUtil.SplitFileByLine(fileName);
             int dimension = 0;
@@ -46,9 +46,9 @@ namespace PELVONIX.Model
                 throw new PELVONIXDataException("Wrong Data format!!");
             }
             this.sourceVersion = "0.2";
-            keys.Add(lineData[2]);
-            keys.Add(lineData[3]);
-            keys.Add(lineData[4]);
+            textualData.Add(lineData[2]);
+            textualData.Add(lineData[3]);
+            textualData.Add(lineData[4]);
 
             // Row 5 fixes the column count; every later row must have the same number of fields or
             // loading fails.
@@ -89,7 +89,7 @@ namespace PELVONIX.Model
                 }
             }
 
-            dr.setData(keys, dataValues);
+            dr.setData(textualData, dataValues);
         }
     }
 }
